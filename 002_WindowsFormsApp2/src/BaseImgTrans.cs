@@ -23,11 +23,14 @@ namespace WindowsFormsApp2
                 Image img = Image.FromFile(dialog.FileName);
                 Bitmap bmp = new Bitmap(img);
 
+                // Only the top-left size-by-size square is read, so a non-square picture is
+                // cropped to its shorter side.
+                int size = Math.Min(bmp.Width, bmp.Height);
                 string line = "";
-                // The first header field is the bitmap width, not the cropped size.
-                line += bmp.Width.ToString()+ ";";
+                // The first header field is the cropped size, the side of the pattern that follows.
+                line += size.ToString()+ ";";
 
-                // Sixteen fixed coordinate triples follow the width. They do not depend on the
+                // Sixteen fixed coordinate triples follow the size. They do not depend on the
                 // picture.
                 line += 250.ToString() + ";" + 250.ToString() + ";" + 125.ToString() + ";";
                 line += 340.ToString() + ";" + 310.ToString() + ";" + 300.ToString() + ";";
@@ -46,9 +49,6 @@ namespace WindowsFormsApp2
                 line += 250.ToString() + ";" + 750.ToString() + ";" + 875.ToString() + ";";
                 line += 1000.ToString() + ";" + 1000.ToString() + ";" + 1000.ToString() + ";";
 
-                // Only the top-left size-by-size square is read, so a non-square picture is
-                // cropped to its shorter side.
-                int size = Math.Min(bmp.Width, bmp.Height);
                 // Sizes outside 2..160 return silently and no file is written.
                 if (size < 2 || size > 160)
                     return;
