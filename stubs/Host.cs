@@ -12,7 +12,7 @@ using UnityEngine;
 
 public class Host
 {
-    public const int Width = 1024;
+    private const int Width = 1024;
     private readonly List<object> plugins = new List<object>();
     private readonly BuildTool_Reform tool;
     private readonly StringBuilder output = new StringBuilder();
@@ -116,6 +116,7 @@ public class Host
         if (tool.active && Input.mouseDown) Catch(tool.ReformAction);
         GUI.drawn.Clear();
         Call("OnGUI");
+        GUI.typed = null;
     }
 
     // The plug-in's methods are called by name, as Unity does; what they throw is printed and play goes on.

@@ -98,10 +98,7 @@ namespace UnityEngine
         {
             string key = (originX + rect.x) + " " + (originY + rect.y);
             if (Draw("textarea", rect, text)) focus = key;
-            if (focus != key || typed == null) return text;
-            text = typed;
-            typed = null;
-            return text;
+            return focus == key && typed != null ? typed : text;
         }
 
         internal static void Offset(Rect rect, int sign) { originX += sign * rect.x; originY += sign * rect.y; }
