@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -22,12 +23,15 @@ public class BaseImgTransTests
         using (var timer = new Timer { Interval = 100 })
         {
             form.Show();
+            // Mono's dialog opens in the folder it last used, which a plug-in test may have deleted, and then stops on a
+            // message box at "Open": so it is first sent to the test's folder, then given the picture.
+            var answers = new Queue<string>(new[] { AppDomain.CurrentDomain.BaseDirectory, file });
             timer.Tick += (sender, e) =>
             {
                 Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form);
                 if (dialog == null) return;
-                timer.Stop();
-                dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                if (answers.Count == 1) timer.Stop();
+                dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = answers.Dequeue();
                 dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
             };
             timer.Start();
