@@ -93,6 +93,12 @@ public class DrawPlanetTests : IDisposable
         Assert.DoesNotContain("colour", screen);
         Click("启动画画");
         Assert.Contains("暂停画画", Play("screen"));
+        // Another stamp whose name starts the same is selected, not taken for the one selected.
+        Stamp("heart.v2.baseimg", 2, 0, 0, 0, 0);
+        string first = Play(Open, Open, "click 50 310", "screen").Split('\n')[1];
+        string second = Play("click 50 350", "screen").Split('\n')[1];
+        Assert.StartsWith("label 20 220 100 30 heart", second);
+        Assert.NotEqual(first, second);
     }
 
     [Fact]

@@ -84,6 +84,7 @@ namespace DrawPlanet
 			//地基图章文件的加载界面，窗口初始化参数设置
 			if (showwindow)
 			{
+				maxheight = Screen.height;
 				Rect v_1 = new Rect(window_x, window_y, window_width, window_height);
 				// Dragging is blocked while any edge is being resized, so a drag and a resize
 				// never act on the window at the same time.
@@ -115,11 +116,11 @@ namespace DrawPlanet
 
 			copybrushsizestr = GUI.TextArea(new Rect(300, 0, 50, 30), copybrushsizestr);//复制地基笔刷大小输入
 			copyname = GUI.TextArea(new Rect(350, 0, 100, 30), copyname);//复制地基名字
-			// Non-digits are stripped and an empty result becomes "0", so int.Parse only ever sees
-			// digits. Values are capped at 160.
+			// Non-digits are stripped and an empty result becomes "0", so only digits are parsed, and a
+			// number too long for an int counts as too large. Values are capped at 160.
 			copybrushsizestr = System.Text.RegularExpressions.Regex.Replace(copybrushsizestr, "[^0-9]", "");//检查长度或检查输入数字
 			if (copybrushsizestr.Length == 0) copybrushsizestr = "0";//对输入信息进行检查
-			copybrushsize = int.Parse(copybrushsizestr);
+			if (!int.TryParse(copybrushsizestr, out copybrushsize)) copybrushsize = int.MaxValue;
 			if (copybrushsize > 160)
 			{
 				copybrushsize = 160;//预防输入大小比最大笔刷还大
@@ -152,11 +153,11 @@ namespace DrawPlanet
 				{
 
 					String path = Paths.GameRootPath + "/DysonSphereBluePrints/" + ImageNamelist[i];
-					// The label and the pointimg comparison use the text before the first '.', so
-					// two files sharing that prefix match together.
+					// The label is the text before the first '.'; pointimg holds the whole name less
+					// its extension, so two files sharing that prefix are still told apart.
 					if (GUI.Button(new Rect(0, height, 150, 40), ImageNamelist[i].Split('.')[0]))//一个选择笔刷的按钮
 					{
-						if (pointimg.Equals(ImageNamelist[i].Split('.')[0]))//如果点中的是原本使用的文件，则取消使用
+						if (pointimg.Equals(Path.GetFileNameWithoutExtension(ImageNamelist[i])))//如果点中的是原本使用的文件，则取消使用
 						{
 							pointimg = "当前无图";
 							startdraw = false;
@@ -165,12 +166,12 @@ namespace DrawPlanet
 						{
 							startdraw = true;//保证点中事件一定启动画笔
                             copybase = false;
-							pointimg = ImageNamelist[i].Split('.')[0];
+							pointimg = Path.GetFileNameWithoutExtension(ImageNamelist[i]);
 							ReadImage(path);
 							InitColor();
 						}
 					}
-					if (pointimg.Equals(ImageNamelist[i].Split('.')[0]))//使得选中笔刷下面可以显示编辑的部分
+					if (pointimg.Equals(Path.GetFileNameWithoutExtension(ImageNamelist[i])))//使得选中笔刷下面可以显示编辑的部分
 					{
 						// The 16 colour swatches are laid out in two rows of 8. At j = 8 the
 						// column k restarts and the row moves down 20 pixels.
@@ -200,6 +201,7 @@ namespace DrawPlanet
 
 		private void SaveColor(string path)//积木颜色保存
         {
+			if (GameMain.localPlanet == null || GameMain.localPlanet.factory == null) return;//不在星球上时没有星球颜色可存
 			string msg;
 			msg = brushSize.ToString() + ";";
 			for (int i=0;i<16;i+=1)
@@ -239,6 +241,7 @@ namespace DrawPlanet
 		}
 		public void InitColor()//还原积木颜色
 		{
+			if (GameMain.localPlanet == null || GameMain.localPlanet.factory == null) return;//不在星球上时没有调色板
 			for (int i=0;i<16;i+=1)
             {
 				// The stamp's 16 colours overwrite the planet's custom palette. The colour texture
@@ -266,7 +269,7 @@ namespace DrawPlanet
 		{
 			//只设置了y轴以上20的部分可以移动窗口
 			var mouse_x = Input.mousePosition;
-			// Mouse y is flipped with the screen height taken at Start, because GUI rects count
+			// Mouse y is flipped with the screen height read this frame, because GUI rects count
 			// from the top. Only the top 20-pixel strip of the window starts a drag.
 			if (mouse_x.x > x && mouse_x.x < x + x_width && maxheight - mouse_x.y > y && maxheight - mouse_x.y < y + 20)
 			{
@@ -484,9 +487,9 @@ namespace DrawPlanet
 					{
 						msg += copycolortype[i].ToString() + ";";
 					}
-					// The file name comes straight from the text box. Saving with an existing name
-					// replaces that stamp.
-					StreamWriter sw = new StreamWriter(Paths.GameRootPath + "/DysonSphereBluePrints/" + copyname + ".baseimg");
+					// The file name is the text box's, less the characters a file name can't hold, so it
+					// stays in the stamp folder. Saving with an existing name replaces that stamp.
+					StreamWriter sw = new StreamWriter(Paths.GameRootPath + "/DysonSphereBluePrints/" + string.Concat(copyname.Split(Path.GetInvalidFileNameChars())) + ".baseimg");
 					sw.WriteLine(msg);
 					sw.Close();
 					CopyConfirm = false;

@@ -20,8 +20,8 @@ namespace WindowsFormsApp2
             DialogResult result = dialog.ShowDialog();
             if (result == DialogResult.OK)
             {
-                Image img = Image.FromFile(dialog.FileName);
-                Bitmap bmp = new Bitmap(img);
+                using Image img = Image.FromFile(dialog.FileName);
+                using Bitmap bmp = new Bitmap(img);
 
                 // Only the top-left size-by-size square is read, so a non-square picture is
                 // cropped to its shorter side.
