@@ -422,37 +422,37 @@ namespace DrawPlanet
                 {
 					bool quick = false;
 					// Above a side of 50 the terrain flatten and the sand cost check are both
-					// skipped. num stays 0, so the stamp is always placed.
+					// skipped. sandLeft stays 0, so the stamp is always placed.
 					if (brushSize > 50) quick = true;
-					int num = 0;
+					int sandLeft = 0;
 					if (!quick)
                     {
-						float num2 = 0.990946f * (float)__instance.brushSize;
-						int num3 = __instance.factory.ComputeFlattenTerrainReform(__instance.cursorPoints, __instance.reformCenterPoint, num2, __instance.cursorPointCount, 3f, 1f);
+						float radius = 0.990946f * __instance.brushSize;
+						int sandCost = __instance.factory.ComputeFlattenTerrainReform(__instance.cursorPoints, __instance.reformCenterPoint, radius, __instance.cursorPointCount, 3f, 1f);
 						// A negative remainder means the player lacks the sand to flatten the
 						// area. In that case the stamp is dropped and the confirmation is cleared.
-						num = __instance.player.sandCount - num3;
+						sandLeft = __instance.player.sandCount - sandCost;
 					}
-					if (num < 0)
+					if (sandLeft < 0)
 					{
 						Confirm = false;
 						return;
 					}
-					if (!quick) __instance.factory.FlattenTerrainReform(__instance.reformCenterPoint, 0.990946f * (float)__instance.brushSize, __instance.brushSize, __instance.buryVeins, 3f);
+					if (!quick) __instance.factory.FlattenTerrainReform(__instance.reformCenterPoint, 0.990946f * __instance.brushSize, __instance.brushSize, __instance.buryVeins, 3f);
 					for (int i = 0; i < end; i++)
 					{
-						int num4 = __instance.cursorIndices[i];
+						int index = __instance.cursorIndices[i];
 						if (__instance.factory.platformSystem == null)
 						{
 							return;
 						}
-						if (num4 >= 0)
+						if (index >= 0)
 						{
-							__instance.factory.platformSystem.SetReformType(num4, __instance.brushType);
+							__instance.factory.platformSystem.SetReformType(index, __instance.brushType);
 							// Cursor index i maps one-to-one onto colortype[i], so the stamp's
 							// cell order must match the cursorIndices order. Cells with a negative
 							// index are skipped.
-							__instance.factory.platformSystem.SetReformColor(num4, colortype[i]);
+							__instance.factory.platformSystem.SetReformColor(index, colortype[i]);
 						}
 					}
 					Confirm = false;
@@ -465,12 +465,12 @@ namespace DrawPlanet
 					copycolortype = new int[end];
 					for (int i=0;i<end;i+=1)
                     {
-						int num4 = __instance.cursorIndices[i];
+						int index = __instance.cursorIndices[i];
 						//检查有没有加载上
 						if (__instance.factory.platformSystem == null) return;
-						if (num4 >= 0)
+						if (index >= 0)
 						{
-							copycolortype[i] = __instance.factory.platformSystem.GetReformColor(num4);
+							copycolortype[i] = __instance.factory.platformSystem.GetReformColor(index);
 						}
 					}
 					string msg;
