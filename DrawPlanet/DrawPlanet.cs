@@ -35,7 +35,7 @@ namespace DrawPlanet
 		private bool moving = false;
 		private bool leftscaling = false, rightscaling = false, topscaling = false, bottomscaling = false;
 		private string copybrushsizestr = "10";//复制地基笔刷大小文本输入参数，后面再转换为copybrushsize参数
-		private float window_x_move = 10f, window_y_move = 200f, temp_window_x = 10f, temp_window_y = 200f, window_x = 10f, window_y = 200f, window_width = 600, window_height = 400;
+		private float window_start_x = 10f, window_start_y = 200f, mouse_start_x = 10f, mouse_start_y = 200f, window_x = 10f, window_y = 200f, window_width = 600, window_height = 400;
 		private string pointimg = "当前无图";
 
 		void Start()
@@ -85,18 +85,18 @@ namespace DrawPlanet
 			if (showwindow)
 			{
 				maxheight = Screen.height;
-				Rect v_1 = new Rect(window_x, window_y, window_width, window_height);
+				Rect windowRect = new Rect(window_x, window_y, window_width, window_height);
 				// Dragging is blocked while any edge is being resized, so a drag and a resize
 				// never act on the window at the same time.
 				if ((leftscaling == false && rightscaling == false && topscaling == false) && bottomscaling == false)
 				{
-					moveWindow_xl_first(ref window_x, ref window_y, ref window_x_move, ref window_y_move, ref moving, ref temp_window_x, ref temp_window_y, window_width);
+					moveWindow(ref window_x, ref window_y, ref window_start_x, ref window_start_y, ref moving, ref mouse_start_x, ref mouse_start_y, window_width);
 				}
 				scaling_window(window_width, window_height, ref window_x, ref window_y);
-				v_1 = GUI.Window(20210817, v_1, DoMyWindow1, "地基图章");
+				GUI.Window(20210817, windowRect, DrawStampWindow, "地基图章");
 			}
 		}
-		public void DoMyWindow1(int winId)
+		public void DrawStampWindow(int winId)
 		{
 			GUILayout.BeginArea(new Rect(10, 20, window_width, window_height));
 			//当前选择地基图章显示
@@ -265,27 +265,27 @@ namespace DrawPlanet
 			}
 			else { folder.Create(); }
 		}
-		public void moveWindow_xl_first(ref float x, ref float y, ref float x_move, ref float y_move, ref bool movewindow, ref float tempx, ref float tempy, float x_width)//大窗口的移动，点击20高的部分进行移动
+		public void moveWindow(ref float x, ref float y, ref float start_x, ref float start_y, ref bool movewindow, ref float mouse_start_x, ref float mouse_start_y, float width)//大窗口的移动，点击20高的部分进行移动
 		{
 			//只设置了y轴以上20的部分可以移动窗口
-			var mouse_x = Input.mousePosition;
+			var mouse = Input.mousePosition;
 			// Mouse y is flipped with the screen height read this frame, because GUI rects count
 			// from the top. Only the top 20-pixel strip of the window starts a drag.
-			if (mouse_x.x > x && mouse_x.x < x + x_width && maxheight - mouse_x.y > y && maxheight - mouse_x.y < y + 20)
+			if (mouse.x > x && mouse.x < x + width && maxheight - mouse.y > y && maxheight - mouse.y < y + 20)
 			{
 				
 				if (Input.GetMouseButton(0))
 				{
 					// The window and mouse positions are recorded on the first frame of a drag.
 					// The window then follows the mouse offset from that point.
-					if (movewindow == false) { x_move = x; y_move = y; tempx = mouse_x.x; tempy = maxheight - mouse_x.y; };
+					if (movewindow == false) { start_x = x; start_y = y; mouse_start_x = mouse.x; mouse_start_y = maxheight - mouse.y; };
 					movewindow = true;
-					x = x_move + mouse_x.x - tempx;
-					y = y_move + (maxheight - mouse_x.y) - tempy;
+					x = start_x + mouse.x - mouse_start_x;
+					y = start_y + (maxheight - mouse.y) - mouse_start_y;
 				}
 				else
 				{
-					movewindow = false; tempx = x; tempy = y;
+					movewindow = false; mouse_start_x = x; mouse_start_y = y;
 				}
 			}
 			else
@@ -293,46 +293,46 @@ namespace DrawPlanet
 			{
 				movewindow = false;
 				//移动到窗口外并且离开界面，此时将窗口固定在最后的位置
-				x = x_move + mouse_x.x - tempx;
-				y = y_move + (maxheight - mouse_x.y) - tempy;
+				x = start_x + mouse.x - mouse_start_x;
+				y = start_y + (maxheight - mouse.y) - mouse_start_y;
 			}
 
 
 		}
-		public void scaling_window(float x, float y, ref float x_move, ref float y_move)
+		public void scaling_window(float width, float height, ref float x, ref float y)
         {
-			var mouse_x = Input.mousePosition;
+			var mouse = Input.mousePosition;
 			if (Input.GetMouseButton(0))
             {
                 // A hit within 10 pixels of an edge starts a resize. The scaling flag keeps that
                 // edge tracking the mouse until the button is released, even if the cursor leaves
                 // the band.
-                if (mouse_x.x + 10 > x_move && mouse_x.x - 10 < x_move && maxheight - mouse_x.y >= y_move && maxheight - mouse_x.y <= y_move + y || leftscaling == true)
+                if (mouse.x + 10 > x && mouse.x - 10 < x && maxheight - mouse.y >= y && maxheight - mouse.y <= y + height || leftscaling == true)
                 {
-                    x -= (mouse_x.x - x_move);
-                    x_move = mouse_x.x;
+                    width -= (mouse.x - x);
+                    x = mouse.x;
                     leftscaling = true;
                     rightscaling = false;
                 }
-                if (mouse_x.x + 10 > x_move + x && mouse_x.x - 10 < x_move + x && maxheight - mouse_x.y >= y_move && maxheight - mouse_x.y <= y_move + y || rightscaling == true)
+                if (mouse.x + 10 > x + width && mouse.x - 10 < x + width && maxheight - mouse.y >= y && maxheight - mouse.y <= y + height || rightscaling == true)
                 {
-                    x += (mouse_x.x - x_move - x);
+                    width += (mouse.x - x - width);
                     rightscaling = true;
                     leftscaling = false;
                 }
-                if (maxheight - mouse_x.y + 10 > y + y_move && maxheight - mouse_x.y - 10 < y + y_move && mouse_x.x >= x_move && mouse_x.x <= x_move + x || bottomscaling == true)
+                if (maxheight - mouse.y + 10 > height + y && maxheight - mouse.y - 10 < height + y && mouse.x >= x && mouse.x <= x + width || bottomscaling == true)
                 {
-                    y += (maxheight - mouse_x.y - (y_move + y));
+                    height += (maxheight - mouse.y - (y + height));
                     bottomscaling = true;
                 }
                 // Top-edge resizing can only engage while a left or right resize is already
                 // active.
                 if (rightscaling == true || leftscaling == true)
                 {
-                    if (maxheight - mouse_x.y + 10 > y_move && maxheight - mouse_x.y - 10 < y_move && mouse_x.x >= x_move && mouse_x.x <= x_move + x || topscaling == true)
+                    if (maxheight - mouse.y + 10 > y && maxheight - mouse.y - 10 < y && mouse.x >= x && mouse.x <= x + width || topscaling == true)
                     {
-                        y -= (maxheight - mouse_x.y - y_move);
-                        y_move = maxheight - mouse_x.y;
+                        height -= (maxheight - mouse.y - y);
+                        y = maxheight - mouse.y;
                         topscaling = true;
                     }
                 }
@@ -344,10 +344,10 @@ namespace DrawPlanet
 				bottomscaling = false;
 				topscaling = false;
 			}
-			// The width and height are written back to the fields here. x and y are local copies
-			// passed by value.
-			window_width = x;
-			window_height = y;
+			// width and height are copies passed by value, so they are written back to the fields
+			// here.
+			window_width = width;
+			window_height = height;
 		}
 
         private void ReadImage(String path)//读取图像，并把颜色的应用写进部件中
