@@ -30,8 +30,8 @@ namespace WindowsFormsApp2
                 // The first header field is the cropped size, the side of the pattern that follows.
                 line += size.ToString()+ ";";
 
-                // Sixteen fixed coordinate triples follow the size. They do not depend on the
-                // picture.
+                // Sixteen fixed colours follow the size, R;G;B in thousandths. They do not depend
+                // on the picture.
                 line += 250.ToString() + ";" + 250.ToString() + ";" + 125.ToString() + ";";
                 line += 340.ToString() + ";" + 310.ToString() + ";" + 300.ToString() + ";";
                 line += 250.ToString() + ";" + 750.ToString() + ";" + 125.ToString() + ";";
